@@ -1,0 +1,83 @@
+using System;
+using Infrastructure.ObjectModel;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using SpaceInvaders.GameObjects.Systems;
+ 
+namespace SpaceInvaders.GameObjects.Items
+{
+    /// <summary>
+    /// Barrier sprite whose pixel colours are kept in WallPixels and drawn with its own
+    /// SpriteBatch.
+    /// </summary>
+    internal class DefenceWall : Sprite
+    {
+        private CollisionSystem m_CollisionSystem = new CollisionSystem();
+        private const string k_AssteName = @"Items\Barrier0_44x32";
+        private SpriteBatch m_DefenceWallSpriteBatch;
+        private Vector2 m_WallVelocity = new Vector2(55f,0f);
+        private Game m_Game;
+        private Color[] m_WallPixels;
+        public event EventHandler<EventArgs> Disposed;
+        bool updateToFitScreenResolution = true;
+ 
+        public DefenceWall(Game i_Game) : base(k_AssteName, i_Game)
+        {
+            m_Game = i_Game;
+            // First level of each cycle keeps walls still, the second moves them at 55 px/s.
+            if((m_Game as InvadersGame).CurrentGameLevel % (m_Game as InvadersGame).GameLevelsModulo == 1)
+            {
+                Velocity = new Vector2(0f, 0f); 
+            }
+            else if ((m_Game as InvadersGame).CurrentGameLevel % (m_Game as InvadersGame).GameLevelsModulo == 2)
+            {
+                Velocity = m_WallVelocity;
+            }
+            else
+            {
+                // Each pass sets the same value, so from the third level on the speed is 1.05
+                // times the base, 57.75 px/s, whatever the level.
+                for (int i = 0; i < (m_Game as InvadersGame).CurrentGameLevel - 2; i++)
+                {
+                    Velocity = m_WallVelocity + m_WallVelocity * 0.05f;
+                }
+            }
+            TintColor = Color.AntiqueWhite;
+        }
+ 
+        public Color[] WallPixels
+        {
+            get { return m_WallPixels; }
+            set { m_WallPixels = value; }
+        }
+ 
+        protected override void LoadContent()
+        {
+            m_DefenceWallSpriteBatch = new SpriteBatch(GraphicsDevice);
+            base.LoadContent();
+        }
+ 
+        public override void Update(GameTime gameTime)
+        {
+            // Texture pixels are copied once on the first Update, since the texture may not be
+            // loaded at construction.
+            if (updateToFitScreenResolution)
+            {
+                WallPixels = new Color[(int)WidthBeforeScale * (int)HeightBeforeScale];
+                Texture.GetData(WallPixels);
+                updateToFitScreenResolution = false;
+            } 
+            base.Update(gameTime);
+            
+        }
+ 
+        public override void Draw(GameTime i_GameTime)
+        {
+            // NonPremultiplied blending is used for drawing the barrier texture.
+            m_DefenceWallSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, null);
+            m_DefenceWallSpriteBatch.Draw(Texture, Position, SourceRectangle, m_TintColor, Rotation, PositionOrigin, Scales, SpriteEffects.None, 0);
+            m_DefenceWallSpriteBatch.End();
+        }
+ 
+    }
+}
