@@ -6,7 +6,6 @@ namespace SpaceInvaders.GameObjects
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using Infrastructure.ObjectModel;
-    using Infrastructure.ObjectModel.Services;
     
     // The background class demonstrates the ability of inheritance applied on our previously written
     // sprite class. We apply some simple overrides to make the background behave differently

@@ -6,7 +6,6 @@ namespace SpaceInvaders.GameObjects
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Media;
     using Microsoft.Xna.Framework.Input;
-    using Infrastructure.ObjectModel.Services;
 
     class EnemyShipType1 : Sprite
     {

@@ -1,5 +1,4 @@
 using System;
-using Infrastructure.ObjectModel.Collisions;
 using Infrastructure.ObjectModel;
 
 using Microsoft.Xna.Framework;

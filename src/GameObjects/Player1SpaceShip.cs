@@ -6,7 +6,6 @@ using Infrastructure;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Infrastructure.GameServices;
 using Infrastructure.ServiceInterfaces;
 using Infrastructure.ObjectModel;
 using Infrastructure.ObjectModel.Animators;

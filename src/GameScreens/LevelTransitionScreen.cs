@@ -12,12 +12,7 @@ using Infrastructure.ObjectModel;
 using SpaceInvaders.GameObjects;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
-using SpaceInvaders.GameObjects.Interactable.Movers;
-using SpaceInvaders.GameObjects.Collidable;
-using Infrastructure.ObjectModel.Decorators.Movers;
-using Infrastructure.DataStructures;
 using SpaceInvaders.GameObjects.Systems;
-using SpaceInvaders.GameObjects.Interactable;
 
 namespace SpaceInvaders.GameScreens
 {

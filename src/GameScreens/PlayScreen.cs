@@ -139,30 +139,6 @@ namespace SpaceInvaders.GameScreens
 					base.ScreensManager.SetCurrentScreen(new Options(m_Game, this));
 				}
 			}
-			if (!m_IsGameOver)
-			{
-				checkGameOverTriggers();
-			}
-			else
-			{
-				// The ad is requested once per game over. Without this flag it would be requested
-				// on every frame of the 2.5 second wait.
-				if (!m_ShowedAD)
-				{
-					(m_Game as InvadersGame).m_MainActivity.adView();
-					m_ShowedAD = true;
-				}
-				m_TimeCounterForDying += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
-				// The 2.5 second wait after game over lets the dying and explosion animations play
-				// before the result screen replaces this one.
-				if (m_TimeCounterForDying >= 2.5f)
-				{
-					gameOver();
-					// Clearing the flag stops gameOver from running again on the next frame while
-					// the screen change takes effect.
-					m_IsGameOver = false;
-				}
-			}
 			m_EnemyShipMatrix.MatrixMovement(i_GameTime);
 			m_WallArray.ArrayMovement(i_GameTime);
 			m_EnemyShipMatrix.MatrixShooting(i_GameTime);
@@ -192,6 +168,32 @@ namespace SpaceInvaders.GameScreens
 			// just moved to in this frame.
 			base.Update(i_GameTime);
 			CollisionInteraction();
+			// The level and game-over checks also come after base.Update: on the first frame the
+			// invaders stand at their unscaled build positions until their first update.
+			if (!m_IsGameOver)
+			{
+				checkGameOverTriggers();
+			}
+			else
+			{
+				// The ad is requested once per game over. Without this flag it would be requested
+				// on every frame of the 2.5 second wait.
+				if (!m_ShowedAD)
+				{
+					(m_Game as InvadersGame).m_MainActivity.adView();
+					m_ShowedAD = true;
+				}
+				m_TimeCounterForDying += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
+				// The 2.5 second wait after game over lets the dying and explosion animations play
+				// before the result screen replaces this one.
+				if (m_TimeCounterForDying >= 2.5f)
+				{
+					gameOver();
+					// Clearing the flag stops gameOver from running again on the next frame while
+					// the screen change takes effect.
+					m_IsGameOver = false;
+				}
+			}
 		}
 		/// <summary>
 		/// Each achievement unlocks only if the player 1 score lies strictly inside its 5000-point

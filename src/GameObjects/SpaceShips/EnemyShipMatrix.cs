@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Infrastructure.ObjectModel.Screens;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Infrastructure.ObjectModel;
  
 namespace SpaceInvaders.GameObjects.SpaceShips
@@ -218,14 +219,18 @@ namespace SpaceInvaders.GameObjects.SpaceShips
         }
  
         /// <summary>
-        /// Retries random cells until it finds a visible one, so it loops forever once no ship is
-        /// visible.
+        /// Retries random cells until it finds a visible one; with no ship visible nobody shoots.
         /// </summary>
         private void randomEnemyShooter(Sprite[,] i_EnemyMatrix, int i_EnemyMatrixRowSize, int i_EnemyMatrixColumnSize)
         {
             int randomLocationRow;
             int randomLocationColumn;
             Random randomNumber = new Random();
+            if (!i_EnemyMatrix.Cast<Sprite>().Any(i_Sprite => i_Sprite.Visible))
+            {
+                return;
+            }
+
             do
             {
                 randomLocationRow = randomNumber.Next(0, i_EnemyMatrixRowSize);
