@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-packages="libsdl2-2.0-0 libopenal-dev libfreeimage-dev libfreetype6 fonts-dejavu-core ffmpeg xvfb xdotool imagemagick"
+packages="libsdl2-2.0-0 libopenal-dev libfreeimage-dev libfreetype6 fonts-dejavu-core ffmpeg xvfb xauth xdotool imagemagick"
 SUDO=""
 [ "$(id -u)" -eq 0 ] || SUDO="sudo"
 missing=""

@@ -65,6 +65,10 @@ namespace SpaceInvaders.GameObjects.Items
             {
                 WallPixels = new Color[(int)WidthBeforeScale * (int)HeightBeforeScale];
                 Texture.GetData(WallPixels);
+                // Each wall draws its own copy of the texture, so a hole in one wall does not
+                // show on the others that were loaded with it.
+                Texture = new Texture2D(GraphicsDevice, Texture.Width, Texture.Height);
+                Texture.SetData(WallPixels);
                 updateToFitScreenResolution = false;
             } 
             base.Update(gameTime);

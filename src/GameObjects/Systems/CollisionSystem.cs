@@ -102,7 +102,7 @@ namespace SpaceInvaders.GameObjects.Systems
                         transparentHeightCount++;
                     }
                 }
-                if (transparentHeightCount >= i_Collider.Texture.Height * i_HowMuchOfTheColliderHeightMakesDamage && transparentWidthCount >= i_Collider.Texture.Width * i_HowMuchOfTheColliderWidthMakesDamage)
+                if (transparentHeightCount >= i_Collider.Height * i_HowMuchOfTheColliderHeightMakesDamage && transparentWidthCount >= i_Collider.Width * i_HowMuchOfTheColliderWidthMakesDamage)
                 {
                     if (i_ColliderBecomeInvisibleAfterCollision == true)
                     {
