@@ -73,6 +73,7 @@ namespace InvadersAndroidGame.Tests
                 Assert.True(player1.Position.X > startX + 60);
                 harness.Press(Keys.A, 10);
                 Assert.Single(player1.Bullets);
+                Assert.False(GameHarness.Get<bool>(playScreen, "m_IsGameOver"));
                 float bulletY = player1.Bullets[0].Position.Y;
                 harness.Step();
                 Assert.True(player1.Bullets[0].Position.Y < bulletY);

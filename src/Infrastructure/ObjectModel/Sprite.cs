@@ -116,7 +116,6 @@ namespace Infrastructure.ObjectModel
         public float Height
         {
             get { return m_HeightBeforeScale * m_Scales.Y; }
-            set { m_HeightBeforeScale = value / m_Scales.Y; }
         }
 
         public float WidthBeforeScale
