@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Threading;
 using Infrastructure.Managers;
 using Infrastructure.ObjectModel;
 using Microsoft.Xna.Framework;
@@ -121,8 +121,9 @@ namespace InvadersAndroidGame.Tests
                 }
 
                 int bullets = matrix.Bullets.Count;
-                Task shot = Task.Run(() => matrix.MatrixShooting(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1))));
-                Assert.True(shot.Wait(5000));
+                Thread shot = new Thread(() => matrix.MatrixShooting(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1)))) { IsBackground = true };
+                shot.Start();
+                Assert.True(shot.Join(5000));
                 Assert.Equal(bullets, matrix.Bullets.Count);
             }
         }
