@@ -4,6 +4,7 @@ using System.Threading;
 using Infrastructure.Managers;
 using Infrastructure.ObjectModel;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using SpaceInvaders.GameMenus;
 using SpaceInvaders.GameObjects;
@@ -166,11 +167,13 @@ namespace InvadersAndroidGame.Tests
         }
 
         [Fact]
-        public void SoundSystem_MuteSavesAndUnmuteRestoresTheEffects_VolumesStepBy10AndWrap()
+        public void SoundSystem_MuteSavesAndUnmuteRestoresMusicAndEffects_VolumesStepBy10AndWrap()
         {
             using (GameHarness harness = new GameHarness())
             {
                 SoundSystem sounds = harness.Game.InvadersGameSounds;
+                sounds.BackgroundMusicVolumeIncreaseBy10Percent();
+                sounds.BackgroundMusicVolumeIncreaseBy10Percent();
                 sounds.MuteAllSounds();
                 Assert.True(sounds.IsSoundMute);
                 Assert.Equal(new[] { 0f, 0f }, new[] { sounds.BackgroundMusicVolume, sounds.SoundsEffectsVolume });
@@ -178,9 +181,10 @@ namespace InvadersAndroidGame.Tests
                 Assert.Equal(0, sounds.BackgroundMusicVolume);
                 sounds.UnMuteAllSounds();
                 Assert.False(sounds.IsSoundMute);
-                Assert.Equal(100, sounds.SoundsEffectsVolume);
+                Assert.Equal(new[] { 10f, 100f }, new[] { sounds.BackgroundMusicVolume, sounds.SoundsEffectsVolume });
                 sounds.BackgroundMusicVolumeIncreaseBy10Percent();
-                Assert.Equal(10, sounds.BackgroundMusicVolume);
+                Assert.Equal(20, sounds.BackgroundMusicVolume);
+                Assert.Equal(0.2f, GameHarness.Get<SoundEffectInstance>(sounds, "m_MenuOpeningMusicInstance").Volume, 3);
                 sounds.SoundsEffectsVolumeIncreaseBy10Percent();
                 sounds.SoundsEffectsVolumeIncreaseBy10Percent();
                 Assert.Equal(10, sounds.SoundsEffectsVolume);

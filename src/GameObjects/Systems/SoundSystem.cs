@@ -54,6 +54,7 @@ namespace SpaceInvaders.GameObjects.Systems
         /// Set only by MuteAllSounds and read back by UnMuteAllSounds.
         /// </summary>
         private float m_SoundsEffectsPreMutedVolume;
+        private float m_BackgroundMusicPreMutedVolume;
  
         /// <summary>
         /// i_Game must be an InvadersGame, since every sound is loaded through its
@@ -172,8 +173,7 @@ namespace SpaceInvaders.GameObjects.Systems
         {
             if(!IsSoundMute)
             {
-                // Music volume is zeroed but not saved in a field, so BackgroundMusicVolume reads
-                // 0 after unmute while the music instance gets its old volume back.
+                m_BackgroundMusicPreMutedVolume = m_BackgroundMusicVolume;
                 m_BackgroundMusicVolume = 0;
                 m_SoundsEffectsPreMutedVolume = m_SoundsEffectsVolume;
                 m_SoundsEffectsVolume = 0;
@@ -195,13 +195,13 @@ namespace SpaceInvaders.GameObjects.Systems
         }
  
         /// <summary>
-        /// Only the effects level value and the instance volumes come back; m_BackgroundMusicVolume
-        /// stays at 0.
+        /// The music and effects level values and the instance volumes come back.
         /// </summary>
         public void UnMuteAllSounds()
         {
             if(IsSoundMute)
             {
+                m_BackgroundMusicVolume = m_BackgroundMusicPreMutedVolume;
                 m_SoundsEffectsVolume = m_SoundsEffectsPreMutedVolume;
                 m_IsSoundMute = false;
                 RestoreSoundsLevels();
