@@ -115,24 +115,24 @@ namespace SpaceInvaders.GameScreens
 		}
 		public override void Update(GameTime i_GameTime)
 		{
+			// The Options screen opens once per P key press, with or without a touch gesture, or
+			// on a tap in the top-left score area: two lines of the player 2 score font tall, or
+			// three lines of the player 1 font. Every queued gesture is read here so none are
+			// left over for a later frame.
+			if (base.InputManager.KeyPressed(Microsoft.Xna.Framework.Input.Keys.P))
+			{
+				base.ScreensManager.SetCurrentScreen(new Options(m_Game, this));
+			}
 			while (TouchPanel.IsGestureAvailable)
 			{
 				GestureSample gesture = TouchPanel.ReadGesture();
-				// The Options screen opens on a P key press or on a tap in the top-left score
-				// area. In two-player mode the tap area is two lines of the player 2 score font
-				// tall; in single-player mode it is three lines of the player 1 font tall. Every
-				// queued gesture is read here so none are left over for a later frame.
-				if (((m_Game as InvadersGame).NumberOfPlayers == 2 &&
-					base.InputManager.KeyPressed(Microsoft.Xna.Framework.Input.Keys.P))
-					|| gesture.GestureType == GestureType.Tap &&
+				if (gesture.GestureType == GestureType.Tap &&
 					gesture.Position.X < m_GameUI.m_P1ScoreFont.MeasureString(m_GameUI.m_P1ScoreMessage).X &&
 					gesture.Position.Y < m_GameUI.m_P2ScoreFont.MeasureString(m_GameUI.m_P2ScoreMessage).Y * 2f)
 				{
 					base.ScreensManager.SetCurrentScreen(new Options(m_Game, this));
 				}
-				else if (((m_Game as InvadersGame).NumberOfPlayers == 1 &&
-					base.InputManager.KeyPressed(Microsoft.Xna.Framework.Input.Keys.P))
-					|| gesture.GestureType == GestureType.Tap &&
+				else if (gesture.GestureType == GestureType.Tap &&
 					gesture.Position.X < m_GameUI.m_P1ScoreFont.MeasureString(m_GameUI.m_P1ScoreMessage).X &&
 					gesture.Position.Y < m_GameUI.m_P1ScoreFont.MeasureString(m_GameUI.m_P1ScoreMessage).Y * 3f)
 				{

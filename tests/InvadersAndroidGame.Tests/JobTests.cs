@@ -199,6 +199,10 @@ namespace InvadersAndroidGame.Tests
                 Assert.Equal(750, player1.m_P1GameScore);
                 harness.Step(30);
                 Assert.NotEqual(invaderPosition, invader.Position);
+                harness.Press(Keys.P, 5);
+                Assert.IsType<Options>(harness.Screen);
+                harness.Tap(130, 290);
+                Assert.Same(playScreen, harness.Screen);
             }
         }
 
