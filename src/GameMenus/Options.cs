@@ -70,10 +70,15 @@ namespace SpaceInvaders.GameMenus
         public override void Update(GameTime i_GameTime)
         {
             base.Update(i_GameTime);
-            // Every waiting gesture is read, so none is left for the next screen.
+            // Every waiting gesture is read, so none is left for the next screen; once Back has
+            // left this screen, the rest are dropped.
             while (TouchPanel.IsGestureAvailable)
             {
                 GestureSample gesture = TouchPanel.ReadGesture();
+                if (base.ScreensManager.ActiveScreen != this)
+                {
+                    continue;
+                }
                 string[] texts = entries();
                 for (int i = 0; i < texts.Length; i++)
                 {

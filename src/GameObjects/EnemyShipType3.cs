@@ -149,6 +149,18 @@ namespace SpaceInvaders.GameObjects
          m_SpriteBatch = new SpriteBatch(GraphicsDevice);
       }
 
+      /// <summary>
+      /// Releases the SpriteBatch made in LoadContent.
+      /// </summary>
+      protected override void Dispose(bool i_Disposing)
+      {
+         if (i_Disposing)
+         {
+            m_SpriteBatch.Dispose();
+         }
+         base.Dispose(i_Disposing);
+      }
+
       protected override void OnPositionChanged()
       {
          // Flips between the two cells of the pair on every position change.

@@ -156,7 +156,7 @@ namespace SpaceInvaders.GameObjects
             }
          }
 
-         if ((m_Game as InvadersGame).AutoShooting)
+         if ((m_Game as InvadersGame).AutoShooting && !m_isDying)
          {
             m_TimeCounterForAutoShooting += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
             if (m_TimeCounterForAutoShooting > 0.6f)
@@ -413,6 +413,15 @@ namespace SpaceInvaders.GameObjects
          Position = m_InitalPostion;
          Mouse.SetPosition((int)Position.X, (int)Position.Y);
       }
+
+        /// <summary>
+        /// Stops the tilt readings from reaching this ship once it is disposed.
+        /// </summary>
+        protected override void Dispose(bool i_Disposing)
+        {
+            CrossDeviceMotion.Current.SensorValueChanged -= onSensorValueChanged;
+            base.Dispose(i_Disposing);
+        }
 
         private void onSensorValueChanged(object s, SensorValueChangedEventArgs a)
         {

@@ -141,11 +141,12 @@ namespace SpaceInvaders.GameObjects
                 updateToFitScreenResolution = false;
             }
             ///////////// Auto Shooting Mode //////////////
-            if ((m_Game as InvadersGame).AutoShooting == true)
+            if ((m_Game as InvadersGame).AutoShooting == true && m_isDying == false)
             {
                 m_TimeCounterForAutoShooting += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
-                // In auto-shoot mode a shot is tried about every 0.6 seconds. If three bullets are
-                // already live, the attempt does nothing, but the timer still resets.
+                // In auto-shoot mode a shot is tried about every 0.6 seconds, but not while the
+                // ship is dying. If three bullets are already live, the attempt does nothing, but
+                // the timer still resets.
                 if (m_TimeCounterForAutoShooting > 0.6f)
                 {
                     ShootRestrictedNumberOfBullets();

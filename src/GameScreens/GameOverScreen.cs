@@ -95,12 +95,16 @@ namespace SpaceInvaders.GameScreens
                 base.ScreensManager.SetCurrentScreen(new WelcomeScreen(m_Game));
             }
             // Every waiting gesture is read here, so gestures never stay queued into the next
-            // frame.
+            // frame; once this screen has left, the rest are dropped.
             while (TouchPanel.IsGestureAvailable)
             {
                 GestureSample gesture = TouchPanel.ReadGesture();
-                // The && tests bind tighter than ||, so Enter continues on any gesture, even away
-                // from the button. The hit box uses the unscaled width and height.
+                if (base.ScreensManager.ActiveScreen != this)
+                {
+                    continue;
+                }
+                // The && tests bind tighter than ||. Enter has already continued above, so here a
+                // tap on the button continues. The hit box uses the unscaled width and height.
                 if (gesture.GestureType == GestureType.Tap &&
                     gesture.Position.X > m_ContinueButton.Position.X &&
                     gesture.Position.X < m_ContinueButton.Position.X + m_ContinueButton.Width &&
@@ -130,11 +134,11 @@ namespace SpaceInvaders.GameScreens
                     base.ExitScreen();
                 }
 
-            // The game-over sprite grows with the transition only while it runs, and keeps its
-            // screen-fitted scale at 0 or 1.
+            // The game-over sprite grows with the transition up to its screen-fitted scale while
+            // the transition runs, and is left alone at 0 or 1.
             if (TransitionPosition != 1 && TransitionPosition != 0)
             {
-                m_GameOverSprite.Scales = new Vector2(TransitionPosition);
+                m_GameOverSprite.Scales = new Vector2(TransitionPosition) * (m_Game as InvadersGame).scaleToScreenResolution();
             }
         }
 
@@ -150,10 +154,10 @@ namespace SpaceInvaders.GameScreens
             float imageOrder = 0;
 
             SpriteBatch.Begin();
-            // Centred on the viewport using the full measured length, and placed 1.8 scaled sprite
-            // heights below the sprite.
+            // Centred on the viewport using the measured width at the drawing scale, and placed 1.8
+            // scaled sprite heights below the sprite.
             SpriteBatch.DrawString(m_GameOverMessage, m_Message,
-                                                new Vector2(base.CenterOfViewPort.X - (m_GameOverMessage.MeasureString(m_Message).Length() * (m_Game as InvadersGame).scaleToScreenResolution().X / 2),
+                                                new Vector2(base.CenterOfViewPort.X - (m_GameOverMessage.MeasureString(m_Message).X * scaleOfDrawing.X / 2),
                                                 m_GameOverSprite.Position.Y + m_GameOverSprite.Height * (m_Game as InvadersGame).scaleToScreenResolution().Y * 1.8f),
                                                 Color.LightCoral, rotationAngle, originPoint, scaleOfDrawing, effect, imageOrder);
             SpriteBatch.End();

@@ -89,11 +89,11 @@ namespace SpaceInvaders.GameScreens
             // Centred on the measured pattern text, not the formatted text, so the offset does not
             // change as the level number grows.
             SpriteBatch.DrawString(m_LevelNumber, String.Format("Level {0}", (m_Game as InvadersGame).CurrentGameLevel),
-                                   new Vector2(((this.GraphicsDevice.Viewport.Width / 2) - ((m_LevelNumber.MeasureString("Level {0}").Length() / 2*(m_Game as InvadersGame).scaleToScreenResolution().X)*0.87f)),
+                                   new Vector2(((this.GraphicsDevice.Viewport.Width / 2) - ((m_LevelNumber.MeasureString("Level {0}").X / 2*(m_Game as InvadersGame).scaleToScreenResolution().X)*0.87f)),
                                    ((CenterOfViewPort.X / 2f) - ((m_LevelNumber.MeasureString("Level {0}").Y / 2*(m_Game as InvadersGame).scaleToScreenResolution().Y))*1.5F)),
                                    Color.Yellow, rotationAngle, originPoint, scaleOfDrawing, effect, imageOrder);
             SpriteBatch.DrawString(m_LevelStartCounter, String.Format("Starts in {0}..",m_SecondsRemainingToLevelStart),
-                                   new Vector2(((this.GraphicsDevice.Viewport.Width/2) - ((m_LevelStartCounter.MeasureString("Starts in {0}..").Length()/2 * (m_Game as InvadersGame).scaleToScreenResolution().X)*0.87f)), 
+                                   new Vector2(((this.GraphicsDevice.Viewport.Width/2) - ((m_LevelStartCounter.MeasureString("Starts in {0}..").X/2 * (m_Game as InvadersGame).scaleToScreenResolution().X)*0.87f)), 
                                     ((CenterOfViewPort.X / 2f) + ((m_LevelStartCounter.MeasureString("Starts in {0}..").Y / 2* (m_Game as InvadersGame).scaleToScreenResolution().Y))*1.5F)),
                                    Color.LawnGreen, rotationAngle, originPoint, scaleOfDrawing, effect, imageOrder);
             

@@ -118,7 +118,7 @@ namespace SpaceInvaders.GameScreens
 			// The Options screen opens once per P key press, with or without a touch gesture, or
 			// on a tap in the top-left score area: two lines of the player 2 score font tall, or
 			// three lines of the player 1 font. Every queued gesture is read here so none are
-			// left over for a later frame.
+			// left over for a later frame; once the Options screen is open, the rest are dropped.
 			if (base.InputManager.KeyPressed(Microsoft.Xna.Framework.Input.Keys.P))
 			{
 				base.ScreensManager.SetCurrentScreen(new Options(m_Game, this));
@@ -126,6 +126,10 @@ namespace SpaceInvaders.GameScreens
 			while (TouchPanel.IsGestureAvailable)
 			{
 				GestureSample gesture = TouchPanel.ReadGesture();
+				if (base.ScreensManager.ActiveScreen != this)
+				{
+					continue;
+				}
 				if (gesture.GestureType == GestureType.Tap &&
 					gesture.Position.X < m_GameUI.m_P1ScoreFont.MeasureString(m_GameUI.m_P1ScoreMessage).X &&
 					gesture.Position.Y < m_GameUI.m_P2ScoreFont.MeasureString(m_GameUI.m_P2ScoreMessage).Y * 2f)
@@ -315,11 +319,12 @@ namespace SpaceInvaders.GameScreens
 				gameResult = string.Format("Your Score: {0} Points", m_Player1Ship.m_P1GameScore);
 			}
 			toDoWhenExitingPlayScreen();
+			// The teardown has reset the ship's score to 0 and kept it in Player1Score.
 			if ((m_Game as InvadersGame).NumberOfPlayers == 1 && Activity1.googleapiclient.IsConnected)
 			{
 				GamesClass.Leaderboards.SubmitScore(Activity1.googleapiclient,
 													"LEADERBOARD_ID_PLACEHOLDER",
-													m_Player1Ship.m_P1GameScore);
+													(m_Game as InvadersGame).Player1Score);
 			}
 			(m_Game as InvadersGame).EnemyMatrixColumnSize = 7;
 			(m_Game as InvadersGame).Player1Lives = 3;

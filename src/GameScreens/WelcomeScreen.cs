@@ -203,10 +203,15 @@ namespace SpaceInvaders.GameScreens
 
 
             // The loop drains every queued gesture this frame, so no taps are left over for the
-            // next frame. Each gesture is tested against every menu item's bounds.
+            // next frame. Each gesture is tested against every menu item's bounds until this
+            // screen has left, by a start key above or an earlier tap; the rest are dropped.
             while (TouchPanel.IsGestureAvailable)
             {
                 GestureSample TapCheck = TouchPanel.ReadGesture();
+                if (ScreensManager.ActiveScreen != this)
+                {
+                    continue;
+                }
                 // A tap counts only when it falls strictly inside the sprite rectangle; touches
                 // exactly on an edge are ignored.
                 if (InputManager.KeyPressed(Keys.Enter) || 

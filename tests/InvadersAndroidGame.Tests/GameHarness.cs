@@ -123,13 +123,28 @@ namespace InvadersAndroidGame.Tests
             Step();
         }
 
-        public void Tap(float i_X, float i_Y)
+        /// <summary>
+        /// Taps at the point; a key given is pressed in the frame the tap ends, the frame in which
+        /// the tap's gesture is read.
+        /// </summary>
+        public void Tap(float i_X, float i_Y, Keys? i_KeyAsTheTapEnds = null)
         {
             m_TouchId++;
             touch(TouchLocationState.Pressed, new Vector2(i_X, i_Y));
             Step();
             touch(TouchLocationState.Released, new Vector2(i_X, i_Y));
+            if (i_KeyAsTheTapEnds.HasValue)
+            {
+                r_KeysDown.Add(i_KeyAsTheTapEnds.Value);
+            }
+
             Step();
+            r_KeysDown.Clear();
+        }
+
+        public List<GameScreen> Screens
+        {
+            get { return Get<List<GameScreen>>(Screen.ScreensManager, "r_Screens"); }
         }
 
         /// <summary>

@@ -57,8 +57,8 @@ namespace InvadersAndroidGame.Tests
             using (GameHarness harness = new GameHarness())
             {
                 Assert.IsType<WelcomeScreen>(harness.Screen);
-                harness.Press(Keys.Enter);
-                Assert.IsType<LevelTransitionScreen>(harness.Screen);
+                harness.Tap(700, 20, Keys.Enter);
+                Assert.IsType<LevelTransitionScreen>(Assert.Single(harness.Screens));
                 harness.Step(170);
                 Assert.IsType<LevelTransitionScreen>(harness.Screen);
                 Assert.True(harness.StepUntil(() => harness.Screen is PlayScreen, 15));
@@ -168,8 +168,12 @@ namespace InvadersAndroidGame.Tests
                 Assert.True(harness.StepUntil(() => harness.Screen is GameOverScreen, 20));
                 Assert.Equal("Your Score: 1230 Points", GameHarness.Get<string>(harness.Screen, "m_Message"));
                 Assert.Single(harness.Output.Split('\n'), i_Line => i_Line.StartsWith("Ads: interstitial ad"));
-                harness.Press(Keys.Enter);
+                Assert.Equal("Play Games: submit score 1230 to LEADERBOARD_ID_PLACEHOLDER", harness.Output.Split('\n').Last(i_Line => i_Line.StartsWith("Play Games: submit")));
+                harness.Step(60);
+                Assert.Equal(harness.Game.scaleToScreenResolution().X, GameHarness.Get<Sprite>(harness.Screen, "m_GameOverSprite").Scales.X, 1);
+                harness.Tap(20, 20, Keys.Enter);
                 Assert.IsType<WelcomeScreen>(harness.Screen);
+                Assert.Single(harness.Screens, i_Screen => i_Screen is WelcomeScreen);
                 Assert.Equal(1, harness.Game.CurrentGameLevel);
                 Assert.Equal(0, harness.Game.Player1Score);
             }

@@ -177,6 +177,8 @@ namespace InvadersAndroidGame.Tests
                 sounds.MuteAllSounds();
                 Assert.True(sounds.IsSoundMute);
                 Assert.Equal(new[] { 0f, 0f }, new[] { sounds.BackgroundMusicVolume, sounds.SoundsEffectsVolume });
+                sounds.EnemyShipFiringSound();
+                Assert.Equal(0, GameHarness.Get<SoundEffectInstance>(sounds, "m_EnemyShipFiringSoundInstance").Volume);
                 sounds.BackgroundMusicVolumeIncreaseBy10Percent();
                 Assert.Equal(0, sounds.BackgroundMusicVolume);
                 sounds.UnMuteAllSounds();

@@ -35,11 +35,12 @@ namespace SpaceInvaders.GameObjects.Items
             }
             else
             {
-                // Each pass sets the same value, so from the third level on the speed is 1.05
-                // times the base, 57.75 px/s, whatever the level.
+                // Each pass raises the speed by 5%, once for each level above the second, so the
+                // third level moves at 57.75 px/s and later ones faster.
                 for (int i = 0; i < (m_Game as InvadersGame).CurrentGameLevel - 2; i++)
                 {
-                    Velocity = m_WallVelocity + m_WallVelocity * 0.05f;
+                    m_WallVelocity += m_WallVelocity * 0.05f;
+                    Velocity = m_WallVelocity;
                 }
             }
             TintColor = Color.AntiqueWhite;
@@ -81,6 +82,22 @@ namespace SpaceInvaders.GameObjects.Items
             m_DefenceWallSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, null);
             m_DefenceWallSpriteBatch.Draw(Texture, Position, SourceRectangle, m_TintColor, Rotation, PositionOrigin, Scales, SpriteEffects.None, 0);
             m_DefenceWallSpriteBatch.End();
+        }
+
+        /// <summary>
+        /// Releases the wall's own SpriteBatch, and its own texture copy once Update has made it.
+        /// </summary>
+        protected override void Dispose(bool i_Disposing)
+        {
+            if (i_Disposing)
+            {
+                m_DefenceWallSpriteBatch.Dispose();
+                if (!updateToFitScreenResolution)
+                {
+                    Texture.Dispose();
+                }
+            }
+            base.Dispose(i_Disposing);
         }
  
     }

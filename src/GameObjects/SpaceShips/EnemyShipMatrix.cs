@@ -67,9 +67,8 @@ namespace SpaceInvaders.GameObjects.SpaceShips
             {
                 r_EnemyMatrixColumnSize++;
                 r_EnemyMatrixColumnSize += (m_Game as InvadersGame).EnemyMatrixColumnSizeProlongation;
-                // CurrentGameLevel / 100 is integer division, so it is 0 for levels below 100 and
-                // the shooting interval is left unchanged.
-                m_ShootingElepased -= m_ShootingElepased*((m_Game as InvadersGame).CurrentGameLevel/ 100);
+                // The shooting interval shrinks by one percent for each level number.
+                m_ShootingElepased -= m_ShootingElepased*((m_Game as InvadersGame).CurrentGameLevel/ 100f);
             }
  
             // Once the grid reaches 20 columns, the game's base width is reset to 7 and the
@@ -169,7 +168,7 @@ namespace SpaceInvaders.GameObjects.SpaceShips
                             positionTracer = m_EnemyType2.Position;
                             m_EnemyMatrix[i, j] = m_EnemyType2 = new EnemyShipType2(m_Game, Color.DeepSkyBlue);
                             m_PlayScreen.Add(m_EnemyMatrix[i, j]);
-                            if (i == 2 && j != 0)
+                            if (i == 2)
                             {
                                 m_EnemyType2.ChangeCellStartPostionByFactorOf = 1;
                             }
@@ -198,7 +197,7 @@ namespace SpaceInvaders.GameObjects.SpaceShips
                             positionTracer = m_EnemyType3.Position;
                             m_EnemyMatrix[i, j] = m_EnemyType3 = new EnemyShipType3(m_Game, Color.Yellow);
                             m_PlayScreen.Add(m_EnemyMatrix[i, j]);
-                            if(i == 4 && j != 0)
+                            if(i == 4)
                             {
                                 m_EnemyType3.ChangeCellStartPostionByFactorOf = 1;
                             }

@@ -104,9 +104,9 @@ namespace SpaceInvaders.GameObjects.Systems
  
         public void BulletCollidedWallSound()
         {
-            // Fire-and-forget play on the SoundEffect at fixed volume 0.25, so mute and the
-            // effects volume setting do not reach this sound.
-            m_BulletCollidedWallSound.Play(0.25f, 0, 0);
+            // Fire-and-forget play on the SoundEffect at a quarter of the effects volume, so mute
+            // and the effects volume setting reach this sound too.
+            m_BulletCollidedWallSound.Play(0.25f * m_SoundsEffectsVolume / 100, 0, 0);
         }
  
         public void EnemyMothershipExplosionSound()
@@ -117,17 +117,17 @@ namespace SpaceInvaders.GameObjects.Systems
  
         public void EnemyShipFiringSound()
         {
-            // Resets volume to 0.2 on every shot, overriding mute and the effects-volume setting
-            // for this sound.
-            m_EnemyShipFiringSoundInstance.Volume = 0.2f;
+            // Sets the volume to a fifth of the effects volume on every shot, so it stays quieter
+            // than the other effects and is silent while muted.
+            m_EnemyShipFiringSoundInstance.Volume = 0.2f * m_SoundsEffectsVolume / 100;
             m_EnemyShipFiringSoundInstance.Play();
         }
  
         public void EnemyShipExplosionSound()
         {
-            // Plays on the SoundEffect, not its instance, so instance volume changes do not apply
-            // to this sound.
-            m_EnemyShipExplosionSound.Play();
+            // Plays on the SoundEffect, not its instance, so explosions overlap; the effects volume
+            // is passed in, so mute and the effects setting apply.
+            m_EnemyShipExplosionSound.Play(m_SoundsEffectsVolume / 100, 0, 0);
         }
  
         public void PlayerLifeLostSound()
