@@ -1,4 +1,4 @@
-#region 618:Global Using Directives and Namespace Declaration
+#region Global Using Directives and Namespace Declaration
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +29,7 @@ namespace SpaceInvaders.GameObjects
     /// </summary>
     public class Player2SpaceShip : Sprite
     {
-        #region 680:Fields
+        #region Fields
 
         public event EventHandler<EventArgs> Disposed;
         private const string k_AssteName = @"SpaceShips\Ship02_32x32";
@@ -61,7 +61,7 @@ namespace SpaceInvaders.GameObjects
 
         #endregion
 
-        #region 642:Properties and Indexers
+        #region Properties and Indexers
 
         public List<Sprite> Bullets
         {
@@ -70,7 +70,7 @@ namespace SpaceInvaders.GameObjects
 
         #endregion
 
-        #region 643:Constructors
+        #region Constructors
 
         public Player2SpaceShip(GameScreen i_PlayScreen, Game i_Game)
             : base(k_AssteName, i_Game)
@@ -93,7 +93,7 @@ namespace SpaceInvaders.GameObjects
 
         #endregion
 
-        #region 666:Methods
+        #region Methods
 
         public override void Initialize()
         {
@@ -248,7 +248,7 @@ namespace SpaceInvaders.GameObjects
 
         #endregion
 
-        #region 634:Auxilary Methods
+        #region Auxilary Methods
         // Dying method - inner logic to cover the process of the disposing the object from the game pool.
         private void dying(GameTime i_GameTime)
         {

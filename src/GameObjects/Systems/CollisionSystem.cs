@@ -5,7 +5,7 @@ namespace SpaceInvaders.GameObjects.Systems
 {
     class CollisionSystem
     {
-        #region 609:Methods
+        #region Methods
 
         /// <summary>
         /// The collision is true when the two rectangles overlap at all. Edges that only touch do

@@ -5,15 +5,13 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace SpaceInvaders.GameObjects.Systems
 {
-    #region 623:Global Using Directives and namespaces
-    #endregion
     /// <summary>
     /// On-screen display that draws the score text and a lives strip. The strip's texture holds
     /// player 1's lives in its top half and player 2's in its bottom half.
     /// </summary>
     class GameUI : Sprite
     {
-        #region 605:Fields
+        #region Fields
         public string m_P1ScoreMessage = "";
         public string m_P2ScoreMessage = "";
         public SpriteFont m_P1ScoreFont;
@@ -38,7 +36,7 @@ namespace SpaceInvaders.GameObjects.Systems
         private bool updateToFitScreenResolution = true;
         public event EventHandler<EventArgs> Disposed;
         #endregion
-        #region 614:Properties and Indexers
+        #region Properties and Indexers
 
         public Rectangle GameViewPortBorder
         {
@@ -48,7 +46,7 @@ namespace SpaceInvaders.GameObjects.Systems
 
 
 
-        #region 638:Constructors
+        #region Constructors
         public GameUI(Game i_Game, Player1SpaceShip i_Player1Ship, Player2SpaceShip i_Player2Ship)
             : base(k_AssteName, i_Game)
         {
@@ -61,7 +59,7 @@ namespace SpaceInvaders.GameObjects.Systems
 
 
 
-        #region 646:Methods
+        #region Methods
         protected override void InitBounds()
         {
             // The maximum draw order makes the display draw after every other component.
