@@ -9,7 +9,7 @@ namespace SpaceInvaders.GameObjects
     // previously created sprite class.
     public class Bullet : Sprite
     {
-        private const string k_AssteName = "Items" + @"\" + "Bullet";
+        private const string k_AssetName = @"Items\Bullet";
         private Color[] m_BulletPixels;
         private Game m_Game;
         private bool updateToFitScreenResolution = true;
@@ -22,7 +22,7 @@ namespace SpaceInvaders.GameObjects
 
 
         public Bullet(Game i_Game)
-            : base(k_AssteName, i_Game)
+            : base(k_AssetName, i_Game)
         {
             m_Game = i_Game;
         }

@@ -8,7 +8,7 @@ namespace SpaceInvaders.GameObjects
 {
     class EnemyMotherShip : Sprite
     {
-        private const string k_AssteName = "SpaceShips" + @"\" + "MotherShip_32x120";
+        private const string k_AssetName = @"SpaceShips\MotherShip_32x120";
         private float m_TimeCounterForMotherShipApperance;
         private float m_TimeCounterForMotherShipApperance2;
         private int m_RandomTimeBetweenApperances;
@@ -28,7 +28,7 @@ namespace SpaceInvaders.GameObjects
         /// <param name="i_Game">Pass the current game instance on which the mothership will appear.</param>
         /// <param name="i_EnemyColor">Pass color of the enemy mothership.</param>
         public EnemyMotherShip(Game i_Game, Color i_EnemyColor)
-            : base(k_AssteName, i_Game)
+            : base(k_AssetName, i_Game)
         {
             m_Game = i_Game;
             m_TintColor = i_EnemyColor;

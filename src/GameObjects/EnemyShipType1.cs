@@ -17,7 +17,7 @@ namespace SpaceInvaders.GameObjects
         private bool updateToFitScreenResolution = true;
 
         // Const string with assets name inorder to load correct assets into spaceship.
-        private const string k_AssteName = "SpaceShips" + @"\" + "EnemyMatrixSourceRectangle";
+        private const string k_AssetName = @"SpaceShips\EnemyMatrixSourceRectangle";
 
         private Color[] m_ShipPixels;
         private int m_ChangeCellStartPostionByFactorOf;
@@ -41,7 +41,7 @@ namespace SpaceInvaders.GameObjects
         /// </summary>
         /// <param name="i_Game">Pass an instance of the game to be able to use its resources in the future.</param>
         /// <param name="i_EnemyColor">Pass color for the ship.</param>
-        public EnemyShipType1(Game i_Game, Color i_EnemyColor) : base(k_AssteName, i_Game)
+        public EnemyShipType1(Game i_Game, Color i_EnemyColor) : base(k_AssetName, i_Game)
         {
             this.m_Game = i_Game;
             this.m_TintColor = i_EnemyColor;

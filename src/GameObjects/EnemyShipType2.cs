@@ -17,7 +17,7 @@ namespace SpaceInvaders.GameObjects
 
       public event EventHandler<EventArgs> Disposed;
 
-      private const string k_AssteName = @"SpaceShips\EnemyMatrixSourceRectangle";
+      private const string k_AssetName = @"SpaceShips\EnemyMatrixSourceRectangle";
 
       private Color[] m_ShipPixels;
 
@@ -37,7 +37,7 @@ namespace SpaceInvaders.GameObjects
 
       //============================================ Functions ============================================//
 
-      public EnemyShipType2(Game i_Game, Color i_EnemyColor) : base(k_AssteName, i_Game)
+      public EnemyShipType2(Game i_Game, Color i_EnemyColor) : base(k_AssetName, i_Game)
       {
          m_Game = i_Game;
          m_TintColor = i_EnemyColor;

@@ -28,7 +28,7 @@ namespace SpaceInvaders.GameObjects
    {
       //============================================ Data Members ============================================//
 
-      private const string k_AssteName = @"SpaceShips\Ship01_32x32";
+      private const string k_AssetName = @"SpaceShips\Ship01_32x32";
 
       private IInputManager m_InputManager;
 
@@ -93,7 +93,7 @@ namespace SpaceInvaders.GameObjects
 
         //============================================ Functions============================================//
 
-        public Player1SpaceShip(Infrastructure.ObjectModel.Screens.GameScreen i_PlayScreen, Game i_Game) : base(k_AssteName, i_Game)
+        public Player1SpaceShip(Infrastructure.ObjectModel.Screens.GameScreen i_PlayScreen, Game i_Game) : base(k_AssetName, i_Game)
       {
          m_PlayScreen = i_PlayScreen;
          m_Game = i_Game;

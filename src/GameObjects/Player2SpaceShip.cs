@@ -32,7 +32,7 @@ namespace SpaceInvaders.GameObjects
         #region Fields
 
         public event EventHandler<EventArgs> Disposed;
-        private const string k_AssteName = @"SpaceShips\Ship02_32x32";
+        private const string k_AssetName = @"SpaceShips\Ship02_32x32";
 
         private IInputManager m_InputManager;
         private List<Sprite> m_Bullets;
@@ -73,7 +73,7 @@ namespace SpaceInvaders.GameObjects
         #region Constructors
 
         public Player2SpaceShip(GameScreen i_PlayScreen, Game i_Game)
-            : base(k_AssteName, i_Game)
+            : base(k_AssetName, i_Game)
         {
             m_PlayScreen = i_PlayScreen;
             m_Game = i_Game;

@@ -13,7 +13,7 @@ namespace SpaceInvaders.GameObjects.Items
     internal class DefenceWall : Sprite
     {
         private CollisionSystem m_CollisionSystem = new CollisionSystem();
-        private const string k_AssteName = @"Items\Barrier0_44x32";
+        private const string k_AssetName = @"Items\Barrier0_44x32";
         private SpriteBatch m_DefenceWallSpriteBatch;
         private Vector2 m_WallVelocity = new Vector2(55f,0f);
         private Game m_Game;
@@ -21,7 +21,7 @@ namespace SpaceInvaders.GameObjects.Items
         public event EventHandler<EventArgs> Disposed;
         bool updateToFitScreenResolution = true;
  
-        public DefenceWall(Game i_Game) : base(k_AssteName, i_Game)
+        public DefenceWall(Game i_Game) : base(k_AssetName, i_Game)
         {
             m_Game = i_Game;
             // First level of each cycle keeps walls still, the second moves them at 55 px/s.

@@ -19,7 +19,7 @@ namespace SpaceInvaders.GameObjects.Systems
 
         private Game m_Game;
         private SpriteBatch m_UISpriteBatch;
-        private const string k_AssteName = @"Items\Game_UI";
+        private const string k_AssetName = @"Items\Game_UI";
         private Player1SpaceShip m_Player1Ship;
         private Player2SpaceShip m_Player2Ship;
         private int m_P1lifesCheck;
@@ -48,7 +48,7 @@ namespace SpaceInvaders.GameObjects.Systems
 
         #region Constructors
         public GameUI(Game i_Game, Player1SpaceShip i_Player1Ship, Player2SpaceShip i_Player2Ship)
-            : base(k_AssteName, i_Game)
+            : base(k_AssetName, i_Game)
         {
             m_Game = i_Game;
             m_Player1Ship = i_Player1Ship;
