@@ -10,7 +10,7 @@ namespace SpaceInvaders.GameObjects
     {
         private const string k_AssetName = @"SpaceShips\MotherShip_32x120";
         private float m_TimeCounterForMotherShipApperance;
-        private float m_TimeCounterForMotherShipApperance2;
+        private float m_TimeCounterForRandomTimeBetweenApperances;
         private int m_RandomTimeBetweenApperances;
         private float m_TimeCounterForDying;
         private bool updateToFitScreenResolution = true;
@@ -82,7 +82,7 @@ namespace SpaceInvaders.GameObjects
             // Two counters are needed: the first sets the 20-second cycle, and the second measures
             // time against the random delay. Both are reset together.
             m_TimeCounterForMotherShipApperance += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
-            m_TimeCounterForMotherShipApperance2 += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
+            m_TimeCounterForRandomTimeBetweenApperances += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
             //The speedfactor can be anything, It just specifies how fast the mothership is acctually moving across the screen
             Position += new Vector2(650, 0) * (float)i_GameTime.ElapsedGameTime.TotalSeconds;
             //This method is for random apperances
@@ -109,11 +109,11 @@ namespace SpaceInvaders.GameObjects
             {
                 m_RandomTimeBetweenApperances = rnd.Next(0, i_MaxPossibleTimeBetweenApperances); 
                 m_TimeCounterForMotherShipApperance = 0f;
-                m_TimeCounterForMotherShipApperance2 = 0f;
+                m_TimeCounterForRandomTimeBetweenApperances = 0f;
             }
 
-            //If 'm_TimeCounterForMotherShipApperance2' is greater than the current random time, Reset positions, Create a new random time, and continue until we reach a new positive value.
-            if (this.m_TimeCounterForMotherShipApperance2 >= m_RandomTimeBetweenApperances)
+            //If 'm_TimeCounterForRandomTimeBetweenApperances' is greater than the current random time, Reset positions, Create a new random time, and continue until we reach a new positive value.
+            if (this.m_TimeCounterForRandomTimeBetweenApperances >= m_RandomTimeBetweenApperances)
             {
                 this.m_Position = new Vector2((-this.Width) * (m_Game as InvadersGame).scaleToScreenResolution().X * 1.7f, GraphicsDevice.Viewport.Height / 35);
 

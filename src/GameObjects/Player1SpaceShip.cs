@@ -394,15 +394,15 @@ namespace SpaceInvaders.GameObjects
       {
          // The blink runs for two seconds with a 0.1-second period; when it finishes, the ship
          // returns to its start position.
-         SequencialAnimator more = new SequencialAnimator("gotHit", 
+         SequencialAnimator sequencialAnimations = new SequencialAnimator("gotHit", 
          TimeSpan.Zero, 
          this,
          new BlinkAnimator(TimeSpan.FromSeconds(0.1), 
              TimeSpan.FromSeconds(2)));
 
-         Animations.Add(more);
+         Animations.Add(sequencialAnimations);
 
-         more.Finished += sequencialAnimations_Finished;
+         sequencialAnimations.Finished += sequencialAnimations_Finished;
       }
 
       private void sequencialAnimations_Finished(object sender,  EventArgs e)

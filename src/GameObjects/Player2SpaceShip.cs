@@ -273,9 +273,9 @@ namespace SpaceInvaders.GameObjects
         private void initAnimations()
         {
             // The blink toggles every 0.1 s for 2 s in total, and starts with no delay.
-            SequencialAnimator gotHitSequentialitAnimation = new SequencialAnimator(@"gotHit", TimeSpan.Zero, this, new BlinkAnimator(TimeSpan.FromSeconds(0.1), TimeSpan.FromSeconds(2)));
-            Animations.Add(gotHitSequentialitAnimation);
-            gotHitSequentialitAnimation.Finished += sequencialAnimations_Finished;
+            SequencialAnimator sequencialAnimations = new SequencialAnimator(@"gotHit", TimeSpan.Zero, this, new BlinkAnimator(TimeSpan.FromSeconds(0.1), TimeSpan.FromSeconds(2)));
+            Animations.Add(sequencialAnimations);
+            sequencialAnimations.Finished += sequencialAnimations_Finished;
         }
 
         private void sequencialAnimations_Finished(object sender, EventArgs e)

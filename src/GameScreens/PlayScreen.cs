@@ -164,7 +164,7 @@ namespace SpaceInvaders.GameScreens
 				// connected, so time spent offline does not build up.
 				if (m_TimeCounterForSubmitingAchievements >= 3.3)
 				{
-					AachievementsUnlocks();
+					AchievementsUnlocks();
 					m_TimeCounterForSubmitingAchievements = 0f;
 				}
 			}
@@ -205,7 +205,7 @@ namespace SpaceInvaders.GameScreens
 		/// score of 5000 or 500 does not. A score that jumps past a whole band between two checks
 		/// leaves that achievement locked.
 		/// </summary>
-		private void AachievementsUnlocks()
+		private void AchievementsUnlocks()
 		{
 			if (m_Player1Ship.m_P1GameScore > 500 && m_Player1Ship.m_P1GameScore < 5000)
 			{
@@ -274,7 +274,7 @@ namespace SpaceInvaders.GameScreens
 					GamesClass.Leaderboards.SubmitScore(Activity1.googleapiclient,
 														"LEADERBOARD_ID_PLACEHOLDER",
 														m_Player1Ship.m_P1GameScore);
-					AachievementsUnlocks();
+					AchievementsUnlocks();
 				}
 				toDoWhenExitingPlayScreen();
 				base.ScreensManager.SetCurrentScreen(new LevelTransitionScreen(m_Game));
@@ -349,12 +349,12 @@ namespace SpaceInvaders.GameScreens
 				item.Visible = false;
 				item.Enabled = false;
 			}
-			Sprite[,] Matrix = m_EnemyShipMatrix.m_EnemyMatrix;
-			for (var i = Matrix.GetLowerBound(0); i <= Matrix.GetUpperBound(0); i++)
+			Sprite[,] matrix = m_EnemyShipMatrix.m_EnemyMatrix;
+			for (var i = matrix.GetLowerBound(0); i <= matrix.GetUpperBound(0); i++)
 			{
-				for (var j = Matrix.GetLowerBound(1); j <= Matrix.GetUpperBound(1); j++)
+				for (var j = matrix.GetLowerBound(1); j <= matrix.GetUpperBound(1); j++)
 				{
-					Sprite SpaceShip = Matrix[i, j];
+					Sprite SpaceShip = matrix[i, j];
 					this.Remove(SpaceShip);
 					SpaceShip.Dispose();
 					SpaceShip.Position = new Vector2(-1000, -1000f);
@@ -426,7 +426,7 @@ namespace SpaceInvaders.GameScreens
 			(m_Game as InvadersGame).InvadersGameSounds.MenuOpeningMusicStop();
 			base.ScreensManager.ActiveScreen.Dispose();
 			base.ScreensManager.ActiveScreen.Clear();
-			(m_Game as InvadersGame).EnemyMatrixColumnSize = m_EnemyShipMatrix.r_EnemyMatrixColumnSize;
+			(m_Game as InvadersGame).EnemyMatrixColumnSize = m_EnemyShipMatrix.m_EnemyMatrixColumnSize;
 			base.ScreensManager.Remove(this);
 			(m_Game as InvadersGame).isGameplayActive = false;
 			base.ExitScreen();

@@ -276,8 +276,8 @@ namespace SpaceInvaders.GameScreens
                 {
                     // Opens the Play Games achievements UI through the same client; the activity
                     // result arrives with REQUEST_ACHIEVEMENTS.
-                    Intent Achievementsintent = GamesClass.Achievements.GetAchievementsIntent(InvadersAndroidGame.Activity1.googleapiclient);
-                    (Game.Activity as Activity1).StartActivityForResult(Achievementsintent, REQUEST_ACHIEVEMENTS);
+                    Intent achievementsIntent = GamesClass.Achievements.GetAchievementsIntent(InvadersAndroidGame.Activity1.googleapiclient);
+                    (Game.Activity as Activity1).StartActivityForResult(achievementsIntent, REQUEST_ACHIEVEMENTS);
                 }
 
                             

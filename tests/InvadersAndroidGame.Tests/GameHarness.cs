@@ -158,7 +158,7 @@ namespace InvadersAndroidGame.Tests
             PlayScreen playScreen = (PlayScreen)Screen;
             if (!i_InvadersShoot)
             {
-                Set(Matrix(playScreen), "m_ShootingElepased", float.MaxValue);
+                Set(Matrix(playScreen), "m_TimeBetweenShots", float.MaxValue);
             }
 
             Step();

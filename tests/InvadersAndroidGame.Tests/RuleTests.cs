@@ -160,7 +160,7 @@ namespace InvadersAndroidGame.Tests
                 {
                     harness.Game.CurrentGameLevel = levels[i];
                     EnemyShipMatrix matrix = new EnemyShipMatrix(harness.Screen, harness.Game, null, null, null);
-                    Assert.Equal(columns[i], matrix.r_EnemyMatrixColumnSize);
+                    Assert.Equal(columns[i], matrix.m_EnemyMatrixColumnSize);
                     Assert.Equal(wallSpeeds[i], new DefenceWall(harness.Game).Velocity.X, 3);
                 }
             }

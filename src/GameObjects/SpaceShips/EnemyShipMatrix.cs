@@ -32,12 +32,12 @@ namespace SpaceInvaders.GameObjects.SpaceShips
         private bool ShootFromAbove = true;
         private const float k_EnemyShipMatrixBulletVelocity = 605f;
         private Color m_BulletColor = Color.GreenYellow;
-        public int r_EnemyMatrixColumnSize;
+        public int m_EnemyMatrixColumnSize;
         private readonly int r_EnemyMatrixRowSize = 5;
         /// <summary>
         /// Seconds between enemy shots; reduced on later levels in the constructor.
         /// </summary>
-        private float m_ShootingElepased = 0.43f;
+        private float m_TimeBetweenShots = 0.43f;
         private float m_TimeCounterForEnemyMatrixMovement = 0f;
         private float m_TimeCounterForEnemyMatrixShootingDuration = 0f;
         /// <summary>
@@ -47,7 +47,7 @@ namespace SpaceInvaders.GameObjects.SpaceShips
         private float m_TimeBetweenJumps = 0.4f;
         public float m_SpeedIncreseIfEnemyDie = 0.023f;
         private Vector2 m_EnemyPositionJump = new Vector2(16f, 0f);
-        private const float m_SpeedIncreseWhenHitWall = 0.04f;
+        private const float k_SpeedIncreseWhenHitWall = 0.04f;
  
         public EnemyShipMatrix(GameScreen i_PlayScreen, Game i_Game, EnemyShipType1 i_EnemyType1, EnemyShipType2 i_EnemyType2, EnemyShipType3 i_EnemyType3)
         {
@@ -59,21 +59,21 @@ namespace SpaceInvaders.GameObjects.SpaceShips
             m_EnemyType1 = i_EnemyType1;
             m_EnemyType2 = i_EnemyType2;
             m_EnemyType3 = i_EnemyType3;
-            r_EnemyMatrixColumnSize = (m_Game as InvadersGame).EnemyMatrixColumnSize;
+            m_EnemyMatrixColumnSize = (m_Game as InvadersGame).EnemyMatrixColumnSize;
  
             // Any level but the first of each modulo cycle gets one more column plus the
             // prolongation.
             if((m_Game as InvadersGame).CurrentGameLevel % (m_Game as InvadersGame).GameLevelsModulo != 1)
             {
-                r_EnemyMatrixColumnSize++;
-                r_EnemyMatrixColumnSize += (m_Game as InvadersGame).EnemyMatrixColumnSizeProlongation;
+                m_EnemyMatrixColumnSize++;
+                m_EnemyMatrixColumnSize += (m_Game as InvadersGame).EnemyMatrixColumnSizeProlongation;
                 // The shooting interval shrinks by one percent for each level number.
-                m_ShootingElepased -= m_ShootingElepased*((m_Game as InvadersGame).CurrentGameLevel/ 100f);
+                m_TimeBetweenShots -= m_TimeBetweenShots*((m_Game as InvadersGame).CurrentGameLevel/ 100f);
             }
  
             // Once the grid reaches 20 columns, the game's base width is reset to 7 and the
             // prolongation grows by 2 for later matrices, while the prolongation is under 13.
-            if(r_EnemyMatrixColumnSize == 20 && (m_Game as InvadersGame).EnemyMatrixColumnSizeProlongation < 13)
+            if(m_EnemyMatrixColumnSize == 20 && (m_Game as InvadersGame).EnemyMatrixColumnSizeProlongation < 13)
             {
                 (m_Game as InvadersGame).EnemyMatrixColumnSize = 7;
                 (m_Game as InvadersGame).EnemyMatrixColumnSizeProlongation += 2;
@@ -101,7 +101,7 @@ namespace SpaceInvaders.GameObjects.SpaceShips
                     // hit the wall.
                     m_EnemyPositionJump *= -1;
                     enemyDownMovement(m_EnemyMatrix, m_EnemyPositionJump);
-                    increaseSpeedOfMatrix(m_SpeedIncreseWhenHitWall);
+                    increaseSpeedOfMatrix(k_SpeedIncreseWhenHitWall);
                 }
  
                 m_TimeCounterForEnemyMatrixMovement = 0;
@@ -111,9 +111,9 @@ namespace SpaceInvaders.GameObjects.SpaceShips
         public void MatrixShooting(GameTime i_GameTime)
         {
             m_TimeCounterForEnemyMatrixShootingDuration += (float)i_GameTime.ElapsedGameTime.TotalSeconds;
-            if (m_TimeCounterForEnemyMatrixShootingDuration  >= m_ShootingElepased)
+            if (m_TimeCounterForEnemyMatrixShootingDuration  >= m_TimeBetweenShots)
             {
-                randomEnemyShooter(m_EnemyMatrix, r_EnemyMatrixRowSize, r_EnemyMatrixColumnSize);
+                randomEnemyShooter(m_EnemyMatrix, r_EnemyMatrixRowSize, m_EnemyMatrixColumnSize);
                 m_TimeCounterForEnemyMatrixShootingDuration  = 0;
             }
         }
@@ -126,11 +126,11 @@ namespace SpaceInvaders.GameObjects.SpaceShips
         public void BuildMatrix(EnemyMotherShip i_EnemyMotherShip)
         {
             Vector2 positionTracer = new Vector2(0f, 0f);
-            m_EnemyMatrix = new Sprite[r_EnemyMatrixRowSize, r_EnemyMatrixColumnSize];
+            m_EnemyMatrix = new Sprite[r_EnemyMatrixRowSize, m_EnemyMatrixColumnSize];
  
             for (int i = 0; i < r_EnemyMatrixRowSize; i++)
             {
-                for (int j = 0; j < r_EnemyMatrixColumnSize; j++)
+                for (int j = 0; j < m_EnemyMatrixColumnSize; j++)
                 {
                     if (i == 0)
                     {

@@ -13,15 +13,15 @@ namespace SpaceInvaders.GameObjects.Systems
         /// </summary>
         public bool DetectCollision(Rectangle i_ProjectileBounds, Rectangle i_TargetBounds)
         {
-            bool isCollected = false;
+            bool isCollided = false;
             if (i_ProjectileBounds.Intersects(i_TargetBounds))
             {
-                isCollected = true;
+                isCollided = true;
             }
-            return isCollected;
+            return isCollided;
         }
 
-        // Using to dispose the collected objects
+        // Using to dispose the collided objects
         public virtual void OnCollision(object i_Projectile, object i_Target)
         {
             // Both objects are hidden before disposal, so nothing draws them in the same frame.
