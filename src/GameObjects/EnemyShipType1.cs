@@ -149,7 +149,7 @@ namespace SpaceInvaders.GameObjects
             {
                 // Roughly 10π radians per second of spin; the ship shrinks by 1% per frame while
                 // dying and is hidden after 1.5 seconds.
-                this.AngularVelocity = 31.415928f;
+                this.AngularVelocity = (float)Math.PI * 10;
                 base.Scales *= 0.99f;
             }
             else

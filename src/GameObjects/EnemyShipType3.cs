@@ -78,7 +78,7 @@ namespace SpaceInvaders.GameObjects
          if (m_TimeCounterForDying <= 1.5f)
          {
             AngularVelocity = (float)Math.PI * 10;
-            Scales *= (float)0.99;
+            Scales *= 0.99f;
          }
          else
          {

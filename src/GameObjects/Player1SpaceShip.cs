@@ -380,7 +380,7 @@ namespace SpaceInvaders.GameObjects
          if (m_TimeCounterForDying <= 2)
          {
             AngularVelocity = (float)Math.PI * 8;
-            TintColor *= (float)0.95;
+            TintColor *= 0.95f;
          }
          else
          {

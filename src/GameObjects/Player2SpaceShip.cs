@@ -230,7 +230,7 @@ namespace SpaceInvaders.GameObjects
             {
                 // Removing at i shifts the next element into slot i, and the loop then skips it.
                 // Such a bullet is pruned on a later call instead.
-                if (m_Bullets[i].Position.Y <= 0 || m_Bullets[i].Visible == false || (m_Bullets[i]).Height <= 0)
+                if (m_Bullets[i].Position.Y <= 0 || m_Bullets[i].Visible == false || m_Bullets[i].Height <= 0)
                 {
                     m_Bullets.RemoveAt(i);
                 }
@@ -241,7 +241,7 @@ namespace SpaceInvaders.GameObjects
                 m_Bullet = new Bullet(Game);
                 m_PlayScreen.Add(m_Bullet);
                 m_Bullet.Shoot(this, k_SpaceShipBulletVelocity, Color.Azure, m_ShootFromAbove);
-                m_Bullets.Add((m_Bullet));
+                m_Bullets.Add(m_Bullet);
                 (m_Game as InvadersGame).InvadersGameSounds.PlayerShipFiringSound();
             }
         }

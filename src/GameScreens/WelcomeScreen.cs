@@ -176,7 +176,7 @@ namespace SpaceInvaders.GameScreens
                 // is set before the LevelTransitionScreen is built.
                 ScreensManager.ActiveScreen.Dispose();
                 ScreensManager.ActiveScreen.Clear();
-                ScreensManager.Remove(this as GameScreen);
+                ScreensManager.Remove(this);
                 this.ExitScreen();
                 (m_Game as InvadersGame).NumberOfPlayers = 1;
                 ScreensManager.SetCurrentScreen(new LevelTransitionScreen(m_Game));
@@ -189,7 +189,7 @@ namespace SpaceInvaders.GameScreens
                 (m_Game as InvadersGame).InvadersGameSounds.MenuOpeningMusicStop();
                 ScreensManager.ActiveScreen.Dispose();
                 ScreensManager.ActiveScreen.Clear();
-                ScreensManager.Remove(this as GameScreen);
+                ScreensManager.Remove(this);
                 this.ExitScreen();
                 (m_Game as InvadersGame).NumberOfPlayers = 2;
                 ScreensManager.SetCurrentScreen(new LevelTransitionScreen(m_Game));
@@ -227,7 +227,7 @@ namespace SpaceInvaders.GameScreens
                     (m_Game as InvadersGame).InvadersGameSounds.MenuOpeningMusicStop();
                     ScreensManager.ActiveScreen.Dispose();
                     ScreensManager.ActiveScreen.Clear();
-                    ScreensManager.Remove(this as GameScreen);
+                    ScreensManager.Remove(this);
                     this.ExitScreen();
                     (m_Game as InvadersGame).NumberOfPlayers = 1;
                     ScreensManager.SetCurrentScreen(new LevelTransitionScreen(m_Game));
@@ -238,7 +238,7 @@ namespace SpaceInvaders.GameScreens
                     (m_Game as InvadersGame).InvadersGameSounds.MenuMoveSound();
                     ScreensManager.ActiveScreen.Dispose();
                     ScreensManager.ActiveScreen.Clear();
-                    ScreensManager.Remove(this as GameScreen);
+                    ScreensManager.Remove(this);
                     this.ExitScreen();
                     // The Options menu is given null as its second argument when opened from this
                     // screen.
@@ -251,7 +251,7 @@ namespace SpaceInvaders.GameScreens
                     (m_Game as InvadersGame).InvadersGameSounds.MenuOpeningMusicStop();
                     ScreensManager.ActiveScreen.Dispose();
                     ScreensManager.ActiveScreen.Clear();
-                    ScreensManager.Remove(this as GameScreen); 
+                    ScreensManager.Remove(this); 
                     this.ExitScreen();
                     (m_Game as InvadersGame).NumberOfPlayers = 2;
                     ScreensManager.SetCurrentScreen(new LevelTransitionScreen(m_Game));

@@ -79,7 +79,7 @@ namespace SpaceInvaders.GameObjects.Systems
 
         public override void Initialize()
         {
-            m_Game.Window.Title = string.Format("Space Invaders || Developed By Sam Sample © 2015");
+            m_Game.Window.Title = "Space Invaders || Developed By Sam Sample © 2015";
             m_P1lifesCheck = m_Player1Ship.m_P1PlayerLifes;
             m_P2lifesCheck = m_Player2Ship.m_P2PlayerLifes;
             base.Initialize();
